@@ -1,0 +1,7 @@
+using System.Windows.Forms;
+
+
+namespace BelleRel
+{
+    public delegate void UpdateEventHandler(string key,string host);
+}
