@@ -1096,7 +1096,7 @@ namespace BelleRel
         {
             this.MinIcon.Dispose();
 
-            this.Close();
+            Application.Exit();
         }
 
         private void PrinterTaskTimer_Tick(object sender, EventArgs e)
@@ -1183,7 +1183,8 @@ namespace BelleRel
 
         private void ExecPrinting(int index)
         {
-            ExecPrinting(this.ShopPrinterTaskList[index]);
+            // The list view shows the newest task first; ShopPrinterTaskList keeps them oldest first.
+            ExecPrinting(this.ShopPrinterTaskList[this.ShopPrinterTaskList.Count - 1 - index]);
         }
 
         public void ExecPrinting(VALSABEXPrinterTask task)
@@ -1765,7 +1766,7 @@ namespace BelleRel
         {
             this.MinIcon.Dispose();
 
-            this.Close();
+            Application.Exit();
         }
 
         private void BelleRelMainForm_SizeChanged(object sender, EventArgs e)
@@ -1980,10 +1981,6 @@ namespace BelleRel
                 this.MinIcon.ShowBalloonTip(2000, "应用程序运行中",
                     "程序已最小化到系统托盘",
                     ToolTipIcon.Info);
-            }
-            else
-            {
-                base.OnFormClosing(e);
             }
         }
 

@@ -214,14 +214,14 @@ namespace BelleRel
                 // shows.
                 if (!retJson.rs)
                 {
-                    throw new HVerifyException(retJson.Message);
+                    throw new HVerifyException(retJson.message);
                 }
 
                 // The plu folder under AppDir must already exist, because File.Open does not
                 // create directories.
-                saveToFile(retJson.Data, AppDir + "plu\\" + s_ip + "-" + v + ".txt");
+                saveToFile(retJson.data, AppDir + "plu\\" + s_ip + "-" + v + ".txt");
 
-                saveToFile(retJson.Data, disk + "\\ddx-plu-" + s_ip + "-" + v + ".txt");
+                saveToFile(retJson.data, disk + "\\ddx-plu-" + s_ip + "-" + v + ".txt");
 
                 // The reachability check runs only when an IP was entered; with an empty IP the
                 // send is attempted directly.
@@ -331,7 +331,7 @@ namespace BelleRel
 
             if (!retJson.rs)
             {
-                throw new HVerifyException(retJson.Message);
+                throw new HVerifyException(retJson.message);
             }
         }
 

@@ -1,0 +1,2 @@
+[DH]
+Path={path}

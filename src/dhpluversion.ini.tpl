@@ -1,0 +1,2 @@
+[DH]
+Version={v}
