@@ -268,7 +268,7 @@ namespace CloudServer
             t.ZhuoHao = order.ZhuoHao;
             t.OrderName = order.Code;
             t.PrinterName = printer?.PrinterName ?? "未知打印机";
-            string url = shop.ShopDomain + "order/QR--." + shop.Id + "." + order.Id;
+            string code = "QR--." + shop.Id + "." + order.Id, url = shop.ShopDomain + "order/" + code;
             var items = order.Items.Select(i => new { i.Qty, G = goods.First(g => g.Code == i.Code) }).ToList();
             if (type >= 7 && type <= 10)
             {
@@ -293,12 +293,12 @@ namespace CloudServer
             foreach (var i in items)
                 rows.Add(Row("40$1$" + i.G.Name + ",20$3$" + i.Qty + i.G.Unit + ",40$2$" + Money(i.G.Price * i.Qty),
                     "宋体", 12, false, "text", 1));
-            rows.Add(Row(url, "宋体", 12, false, "qrcode", 2));
+            rows.Add(Row(code, "宋体", 12, false, "qrcode", 2));
             rows.Add(Row("50$1$合计,50$2$" + Money(items.Sum(i => i.G.Price * i.Qty)), "黑体", 12, true, "text", 1));
             t.Content = JsonConvert.SerializeObject(new
             {
-                Title = t.PrintTypeName, PageWidth = 300, PageHeight = 600, PrinterType = type,
-                StartX = 10f, PointY = 10f, SubY = 6f, LineHeight = 10f, HasQr = 2, QrWidth = 200.0, QrHeight = 200.0,
+                Title = t.PrintTypeName, PageWidth = 300, PageHeight = 1000, PrinterType = type,
+                StartX = 10f, PointY = 10f, SubY = 6f, LineHeight = 10f, HasQr = 2, QrWidth = 150.0, QrHeight = 150.0,
                 Content = rows,
                 Footer = new[] { Row("谢谢惠顾，欢迎再次光临", "宋体", 10, false, "text", 2), Row(shop.ShopDomain, "宋体", 9, false, "text", 2) }
             });
