@@ -297,8 +297,8 @@ namespace CloudServer
             rows.Add(Row("50$1$合计,50$2$" + Money(items.Sum(i => i.G.Price * i.Qty)), "黑体", 12, true, "text", 1));
             t.Content = JsonConvert.SerializeObject(new
             {
-                Title = t.PrintTypeName, PageWidth = 300, PageHeight = 1000, PrinterType = type,
-                StartX = 10f, PointY = 10f, SubY = 6f, LineHeight = 10f, HasQr = 2, QrWidth = 150.0, QrHeight = 150.0,
+                Title = t.PrintTypeName, PageWidth = 300, PageHeight = 1100, PrinterType = type,
+                StartX = 10f, PointY = 10f, SubY = 6f, LineHeight = 10f, HasQr = 2, QrWidth = 300.0, QrHeight = 300.0,
                 Content = rows,
                 Footer = new[] { Row("谢谢惠顾，欢迎再次光临", "宋体", 10, false, "text", 2), Row(shop.ShopDomain, "宋体", 9, false, "text", 2) }
             });
