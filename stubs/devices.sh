@@ -10,6 +10,8 @@ PDF_DIR=/root/PDF
 PPD=lsb/usr/cups-pdf/CUPS-PDF_opt.ppd
 RUN=/tmp/stand-in-devices   # pid files
 mkdir -p "$RUN"
+# No sound card: ALSA_CONFIG_PATH=$RUN/alsa.conf gives the program a null one (else playing spins a core).
+echo 'pcm.!default { type null }' >"$RUN/alsa.conf"
 
 alive() { [ -f "$RUN/$1.pid" ] && kill -0 "$(cat "$RUN/$1.pid")" 2>/dev/null; }
 

@@ -15,7 +15,7 @@ SERVER=$!
 trap 'kill $SERVER' EXIT
 sed -i "s#\(VALSABEX_SERVER_HOST\" value=\"\)[^\"]*#\1http://127.0.0.1:$PORT/#" "$OUT/BelleRel.exe.config"
 cd "$OUT"
-export LD_PRELOAD=$OUT/libptyshim.so
+export LD_PRELOAD=$OUT/libptyshim.so ALSA_CONFIG_PATH=/tmp/stand-in-devices/alsa.conf
 if [ -z "$DISPLAY" ]; then
   xvfb-run -a -s "-screen 0 1280x900x24" mono BelleRel.exe
 else
