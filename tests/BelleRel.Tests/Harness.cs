@@ -50,7 +50,7 @@ namespace BelleRel.Tests
             }
             if (load)
             {
-                Call("BelleRelMainForm_Load", null, EventArgs.Empty);
+                Form.Show();
             }
         }
 

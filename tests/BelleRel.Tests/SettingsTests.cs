@@ -20,7 +20,7 @@ namespace BelleRel.Tests
             {
                 string host = HConfigHelper.Read("VALSABEX_SERVER_HOST");
                 Dialogs.OnForm = f => Fill(f, host, Shop.Key);
-                shop.Call("BelleRelMainForm_Load", null, System.EventArgs.Empty);
+                shop.Form.Show();
                 Assert.Equal(Shop.Key, HConfigHelper.Read("VALSABEX_APPSECRET"));
                 Assert.Contains("<add key=\"VALSABEX_APPSECRET\" value=\"demo-shop-key\" />", System.IO.File.ReadAllText(System.AppDomain.CurrentDomain.SetupInformation.ConfigurationFile));
                 Assert.Equal("示例餐厅感谢您的使用！", shop.Get<ToolStripStatusLabel>("CurShopName").Text);

@@ -34,7 +34,7 @@ namespace BelleRel.Tests
             using (Shop shop = new Shop(load: false, seed: s => s.Replace("\"NeedUpdate\": 1", "\"NeedUpdate\": 0")))
             {
                 Dialogs.Answer(DialogResult.Cancel);
-                shop.Call("BelleRelMainForm_Load", null, System.EventArgs.Empty);
+                shop.Form.Show();
                 Assert.Contains("有新版本5.0.0，请立即下载使用！", Dialogs.All());
             }
             using (Shop shop = new Shop(key: "wrong-key"))
