@@ -154,7 +154,24 @@ namespace BelleRel.Tests
                         if (!f.GetType().Name.Contains("MessageBox"))
                         {
                             Action<Form> handler = OnForm;
-                            f.BeginInvoke((Action)(() => { if (handler != null) handler(f); f.Close(); }));
+                            f.BeginInvoke((Action)(() =>
+                            {
+                                try
+                                {
+                                    if (handler != null)
+                                    {
+                                        handler(f);
+                                    }
+                                }
+                                catch (Exception e)
+                                {
+                                    lock (Seen)
+                                    {
+                                        Seen.Add("error: " + e);
+                                    }
+                                }
+                                f.Close();
+                            }));
                             continue;
                         }
                         FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);

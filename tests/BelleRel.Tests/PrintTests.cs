@@ -26,7 +26,7 @@ namespace BelleRel.Tests
         }
 
         /// <summary>The bytes a stand-in device gets from now on, once they stop growing.</summary>
-        private static Func<byte[]> Watch(string file)
+        public static Func<byte[]> Watch(string file)
         {
             long start = File.Exists(file) ? new FileInfo(file).Length : 0;
             return () =>
