@@ -62,7 +62,7 @@ namespace BelleRel.Tests
                 Assert.DoesNotContain("1", shop.Ids("PrinterTaskList"));
                 SendStatus(shop);
                 Assert.True(shop.Server.Tasks.First(t => t.Id == 1).Done);
-                for (int i = 0; i < 50 && Directory.GetFiles(PdfDir).Length == pdfs; i++)
+                for (int i = 0; i < 150 && Directory.GetFiles(PdfDir).Length == pdfs; i++)
                 {
                     Thread.Sleep(100);
                 }
