@@ -259,7 +259,8 @@ namespace CloudServer
 
         static string Money(decimal d) { return d.ToString("0.00", CultureInfo.InvariantCulture); }
 
-        // A task's page is drawn from its order: a receipt for a ticket printer, a label for a label printer.
+        // A task's page is drawn from its order: a receipt for a ticket printer, plain text rows for a serial
+        // or LPT printer (the client writes each row as it is), a label for a label printer.
         void FillTask(ServerTask t)
         {
             var order = Orders.First(o => o.Id == t.OrderId);
@@ -283,6 +284,19 @@ namespace CloudServer
                         Row(order.Code, "宋体", 10, false, "barcode", 1),
                         Row(url, "宋体", 10, false, "qrcode", 1) },
                     Footer = new string[0]
+                });
+                return;
+            }
+            if (type == 5 || type == 6)
+            {
+                var lines = new List<string> { shop.Name + " " + t.PrintTypeName, "桌号:" + order.ZhuoHao + " 单号:" + order.Code };
+                lines.AddRange(items.Select(i => i.G.Name + " " + i.Qty + i.G.Unit + " " + Money(i.G.Price * i.Qty)));
+                lines.Add("合计:" + Money(items.Sum(i => i.G.Price * i.Qty)));
+                lines.Add(code);
+                t.Content = JsonConvert.SerializeObject(new
+                {
+                    Title = t.PrintTypeName, PageWidth = 300, PageHeight = 1100, PrinterType = type,
+                    Content = lines, Footer = new string[0]
                 });
                 return;
             }

@@ -99,8 +99,12 @@ namespace BelleRel.Tests
                 shop.Form.ExecPrinting(Task(shop, 2));
                 byte[] bytes = sent();
                 Assert.Equal(new byte[] { 0x1B, 0x40 }, bytes.Take(2));
-                Assert.Contains("40$1$宫保鸡丁,20$3$1份,40$2$38.00|宋体|12|false|text|1\n", Gb(bytes));
-                Assert.Contains("\u001dv0", Encoding.ASCII.GetString(bytes));
+                int image = Encoding.ASCII.GetString(bytes).IndexOf("\u001dv0");
+                Assert.True(image > 0);
+                string rows = Gb(bytes.Take(image).ToArray());
+                Assert.Contains("宫保鸡丁 1份 38.00\n", rows);
+                Assert.Contains("QR--.1001.1\n", rows);
+                Assert.DoesNotContain("|", rows);
                 Assert.Equal(new[] { "2" }, shop.Ids("PrintTaskFinishList"));
 
                 SetPrinter(shop, 2, "ComName", "/tmp/no-such-dir/tty");
@@ -118,7 +122,9 @@ namespace BelleRel.Tests
             {
                 Func<byte[]> sent = Watch("/tmp/lpt1");
                 shop.Form.ExecPrinting(Task(shop, 3));
-                Assert.Contains("40$1$鱼香肉丝,20$3$1份,40$2$32.50|宋体|12|false|text|1\r\n", Gb(sent()));
+                string lpt = Gb(sent());
+                Assert.Contains("鱼香肉丝 1份 32.50\r\n", lpt);
+                Assert.DoesNotContain("|", lpt);
                 Assert.Equal(new[] { "3" }, shop.Ids("PrintTaskFinishList"));
 
                 SetPrinter(shop, 3, "ComName", "/tmp/no-such-dir/lpt1");
