@@ -1,6 +1,6 @@
 /*
  * An ESC/POS receipt printer on a serial port. init() opens the port (8N1 at Rate) and resets
- * the printer with ESC @; Write prints one row as GB2312 text plus LF; printImage prints a bitmap
+ * the printer with ESC @; Write prints one row's text field as GB2312 plus LF; printImage prints a bitmap
  * as a GS v 0 raster image. Callers never close the port, so one open SerialPort per port name
  * is kept and reused by the next printer object on the same port.
  */
@@ -79,11 +79,11 @@ namespace BelleRel.lib
         }
 
         /// <summary>
-        /// Prints one row: its GB2312 bytes, then LF.
+        /// Prints one row's text field (the part before the first '|', or the whole row): its GB2312 bytes, then LF.
         /// </summary>
         public void Write(string text)
         {
-            byte[] bytes = Encoding.GetEncoding("GB2312").GetBytes(text ?? "");
+            byte[] bytes = Encoding.GetEncoding("GB2312").GetBytes((text ?? "").Split('|')[0]);
             byte[] line = new byte[bytes.Length + 1];
             Buffer.BlockCopy(bytes, 0, line, 0, bytes.Length);
             line[bytes.Length] = 0x0A;

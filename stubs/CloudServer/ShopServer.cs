@@ -259,8 +259,8 @@ namespace CloudServer
 
         static string Money(decimal d) { return d.ToString("0.00", CultureInfo.InvariantCulture); }
 
-        // A task's page is drawn from its order: a receipt for a ticket printer, plain text rows for a serial
-        // or LPT printer (the client writes each row as it is), a label for a label printer.
+        // A task's page is drawn from its order: a receipt for a ticket printer, centred one-line text rows for a
+        // serial or LPT printer (the client writes each row's text field), a label for a label printer.
         void FillTask(ServerTask t)
         {
             var order = Orders.First(o => o.Id == t.OrderId);
@@ -295,8 +295,8 @@ namespace CloudServer
                 lines.Add(code);
                 t.Content = JsonConvert.SerializeObject(new
                 {
-                    Title = t.PrintTypeName, PageWidth = 300, PageHeight = 1100, PrinterType = type,
-                    Content = lines, Footer = new string[0]
+                    Title = t.PrintTypeName, PageWidth = 300, PageHeight = 1100, PrinterType = type, PointY = 10f, SubY = 6f,
+                    Content = lines.Select(l => Row(l, "宋体", 12, false, "text", 2)), Footer = new string[0]
                 });
                 return;
             }

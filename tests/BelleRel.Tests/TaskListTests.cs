@@ -87,6 +87,11 @@ namespace BelleRel.Tests
                 Assert.True(dark(0, 150) > 500, "the header and item rows");
                 Assert.True(dark(150, 450) > 20000, "the order's QR code");
                 Assert.True(dark(500, 900) > 20000, "the shop's QR image");
+
+                shop.List("PrinterTaskList").SelectedItems.Clear();
+                Select(shop, "2");
+                shop.Call("BtnShowPrintPreview_Click", null, EventArgs.Empty);
+                Assert.True(dark(0, 150) > 500, "the serial printer's plain rows");
             }
         }
     }
