@@ -1061,7 +1061,7 @@ namespace BelleRel
 
                 foreach (string[] s in list)
                 {
-                    if (s[1].Equals(k.Value.PrinterName))
+                    if (s[0].Equals(k.Value.PrinterName))
                     {
                         i.Add(k.Key);
                     }
@@ -1261,7 +1261,10 @@ namespace BelleRel
                         break;
                 }
 
-                SyncPrintTaskViewListItemStatus("正在打印", (int)PrintTaskStatus.IS_RUNNING, task);
+                if (task.Status != (int)PrintTaskStatus.IS_ERROR)
+                {
+                    SyncPrintTaskViewListItemStatus("正在打印", (int)PrintTaskStatus.IS_RUNNING, task);
+                }
             }
             catch (Exception ex)
             {
@@ -1305,6 +1308,8 @@ namespace BelleRel
             }
             catch (Exception ex)
             {
+                SyncPrintTaskViewListItemStatus("打印出错", (int)PrintTaskStatus.IS_ERROR, task);
+
                 PlayErrorSound();
 
                 this.errIds = this.errIds + "," + task.Id.ToString();
@@ -1327,6 +1332,8 @@ namespace BelleRel
             }
             catch (Exception ex)
             {
+                SyncPrintTaskViewListItemStatus("打印出错", (int)PrintTaskStatus.IS_ERROR, task);
+
                 PlayErrorSound();
 
                 this.errIds = this.errIds + "," + task.Id.ToString();
@@ -1350,6 +1357,8 @@ namespace BelleRel
             }
             catch (Exception ex)
             {
+                SyncPrintTaskViewListItemStatus("打印出错", (int)PrintTaskStatus.IS_ERROR, task);
+
                 PlayErrorSound();
 
                 this.errIds = this.errIds + "," + task.Id.ToString();
@@ -1645,7 +1654,7 @@ namespace BelleRel
                 return;
             }
 
-            if (DialogResult.OK != MessageBox.Show("确认要删除此打印任务吗？删除后就不能恢复哦！"))
+            if (DialogResult.OK != MessageBox.Show("确认要删除此打印任务吗？删除后就不能恢复哦！", "操作确认", MessageBoxButtons.OKCancel, MessageBoxIcon.Question))
             {
                 return;
             }
@@ -1738,6 +1747,8 @@ namespace BelleRel
             this.LocalPrinterList.Items.Clear();
 
             this.PrinterList.Items.Clear();
+
+            this.PrinterTaskList.Items.Clear();
 
             this.ShopPrinterTaskList.Clear();
 
@@ -1888,13 +1899,13 @@ namespace BelleRel
 
         private void OpenCashBoxByCom(string name)
         {
-            string buf = "" + (char)27 + 'p' + (char)0 + (char)60 + (char)255;
+            byte[] buf = new byte[] { 27, (byte)'p', 0, 60, 255 };
 
             SerialPort port = new SerialPort(name);
 
             port.Open();
 
-            port.WriteLine(buf);
+            port.Write(buf, 0, buf.Length);
 
             port.Close();
         }

@@ -201,7 +201,7 @@ namespace BelleRel
                     return;
                 }
 
-                string output = HRequest.get(ServerDomain + "goods/getplu?" + BaseQuery + "&cat=" + s_catName + "&plu=" + v);
+                string output = HRequest.get(ServerDomain + "goods/getplu?" + BaseQuery + "&cat=" + System.Web.HttpUtility.UrlEncode(s_catName) + "&plu=" + v);
                 HLog.write(output);
                 if ("empty".Equals(output))
                 {

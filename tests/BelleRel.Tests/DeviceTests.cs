@@ -93,7 +93,7 @@ namespace BelleRel.Tests
                 HConfigHelper.update("VALSABEX_QIAN_XIANG_PORT", "/tmp/ttyDrawer");
                 HConfigHelper.update("VALSABEX_QIAN_XIANG_IP", "");
                 shop.Call("btnClearChen_Click", null, EventArgs.Empty);
-                Assert.Equal(new byte[] { 27, (byte)'p', 0, 60 }, serial().Take(4));
+                Assert.Equal(new byte[] { 27, (byte)'p', 0, 60, 255 }, serial());
 
                 Func<byte[]> tcp = PrintTests.Watch("/tmp/drawer-tcp.bin");
                 HConfigHelper.update("VALSABEX_QIAN_XIANG_PORT", "9100");

@@ -179,7 +179,10 @@ namespace BelleRel.Tests
                         {
                             Seen.Add(text == null ? f.Text : (string)text.GetValue(f));
                         }
-                        f.BeginInvoke((Action)(() => f.DialogResult = answer));
+                        // A box with only an OK button gives OK, whatever the answer.
+                        FieldInfo buttons = f.GetType().GetField("msgbox_buttons", BindingFlags.Instance | BindingFlags.NonPublic);
+                        DialogResult given = (MessageBoxButtons)buttons.GetValue(f) == MessageBoxButtons.OK ? DialogResult.OK : answer;
+                        f.BeginInvoke((Action)(() => f.DialogResult = given));
                     }
                 }
             });

@@ -46,6 +46,11 @@ namespace BelleRel.Tests
             return Encoding.GetEncoding("GB2312").GetString(bytes);
         }
 
+        private static string Status(Shop shop, int id)
+        {
+            return shop.List("PrinterTaskList").Items.Cast<System.Windows.Forms.ListViewItem>().First(i => i.Text == id.ToString()).SubItems[5].Text;
+        }
+
         private static void SendStatus(Shop shop)
         {
             shop.Call("TimerNetwork_Tick", null, EventArgs.Empty);
@@ -82,6 +87,7 @@ namespace BelleRel.Tests
                 Task(shop, 1).PrinterName = "NotInstalled";
                 shop.Form.ExecPrinting(Task(shop, 1));
                 Assert.Equal(",6,1", shop.Get<string>("errIds"));
+                Assert.Equal("打印出错", Status(shop, 1));
 
                 Assert.Empty(shop.Ids("PrintTaskFinishList"));
                 SendStatus(shop);
@@ -112,6 +118,7 @@ namespace BelleRel.Tests
                 SetPrinter(shop, 3, "ComName", "/tmp/no-such-dir/tty");
                 shop.Form.ExecPrinting(Task(shop, 3));
                 Assert.Equal(",3", shop.Get<string>("errIds"));
+                Assert.Equal("打印出错", Status(shop, 3));
             }
         }
     
@@ -131,6 +138,7 @@ namespace BelleRel.Tests
                 Task(shop, 1).PrinterId = 3;
                 shop.Form.ExecPrinting(Task(shop, 1));
                 Assert.Equal(",1", shop.Get<string>("errIds"));
+                Assert.Equal("打印出错", Status(shop, 1));
                 Assert.Equal(new[] { "3" }, shop.Ids("PrintTaskFinishList"));
             }
         }
@@ -160,6 +168,7 @@ namespace BelleRel.Tests
                 Task(shop, 1).PrinterName = "no-such-dir/LabelC";
                 shop.Form.ExecPrinting(Task(shop, 1));
                 Assert.Equal(",1", shop.Get<string>("errIds"));
+                Assert.Equal("打印出错", Status(shop, 1));
             }
         }
     }

@@ -65,6 +65,12 @@ namespace BelleRel.Tests
                 {
                     item.Checked = item.Text == "2" || item.Text == "5";
                 }
+                Dialogs.Answer(DialogResult.Cancel);
+                shop.Call("BtnDeleteTask_Click", null, EventArgs.Empty);
+                Assert.Equal(new[] { "6", "5", "4", "3", "2", "1" }, shop.Ids("PrinterTaskList"));
+                Assert.DoesNotContain(shop.Server.Tasks, t => t.Deleted);
+
+                Dialogs.Answer(DialogResult.OK);
                 shop.Call("BtnDeleteTask_Click", null, EventArgs.Empty);
                 Assert.Equal(new[] { "6", "4", "3", "1" }, shop.Ids("PrinterTaskList"));
                 Assert.Equal(new[] { 1, 3, 4, 6 }, shop.Get<System.Collections.Generic.List<VALSABEXPrinterTask>>("ShopPrinterTaskList").Select(t => t.Id));

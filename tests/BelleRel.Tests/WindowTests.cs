@@ -20,8 +20,10 @@ namespace BelleRel.Tests
             }
         }
 
-        [Fact]
-        public void ClosingHidesToTheTrayAndExitEndsTheProgram()
+        [Theory]
+        [InlineData("BtnExit_Click")]
+        [InlineData("CMSBtnExit_Click")]
+        public void ClosingHidesToTheTrayAndExitEndsTheProgram(string exitEntry)
         {
             using (Shop shop = new Shop())
             {
@@ -33,7 +35,7 @@ namespace BelleRel.Tests
 
                 bool stuck = false;
                 Timer exit = new Timer { Interval = 200 }, guard = new Timer { Interval = 5000 };
-                exit.Tick += (s, e) => { exit.Stop(); shop.Call("CMSBtnExit_Click", null, EventArgs.Empty); };
+                exit.Tick += (s, e) => { exit.Stop(); shop.Call(exitEntry, null, EventArgs.Empty); };
                 guard.Tick += (s, e) => { guard.Stop(); stuck = true; Application.ExitThread(); };
                 exit.Start();
                 guard.Start();
