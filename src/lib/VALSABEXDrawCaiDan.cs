@@ -224,6 +224,7 @@ namespace BelleRel.lib
                         float qrImgX = (this._targetRectangle.Width - img.Width) / 2 + startX / 2;
                         g.DrawImage(img, qrImgX, pointY);
                         pointY += img.Height + page.SubY;
+                        img.Dispose();
                         break;
                     case "text":
                     default:
@@ -241,6 +242,7 @@ namespace BelleRel.lib
                 float qrImgX = (this._targetRectangle.Width - img.Width) / 2 + startX / 2;
                 g.DrawImage(img, qrImgX, pointY);
                 pointY += img.Height + page.SubY;
+                img.Dispose();
             }
             //绘制底部
             foreach (string fl in page.Footer)
@@ -263,6 +265,7 @@ namespace BelleRel.lib
                         float qrImgX = (this._targetRectangle.Width - img.Width) / 2 + startX / 2;
                         g.DrawImage(img, qrImgX, pointY);
                         pointY += img.Height + page.SubY;
+                        img.Dispose();
                         break;
                     case "text":
                     default:
@@ -278,11 +281,10 @@ namespace BelleRel.lib
 
             //end
             TimeSpan ts = DateTime.Now - currentTime;
-            // Only logs a rate when the elapsed milliseconds part is positive, avoiding a division
-            // by zero.
-            if (0 < ts.Milliseconds)
+            // Only logs a rate when the elapsed time is positive, avoiding a division by zero.
+            if (0 < ts.TotalMilliseconds)
             {
-                float prints = 1000 / ts.Milliseconds;
+                float prints = (float)(1000 / ts.TotalMilliseconds);
                 Console.WriteLine("速度:" + prints + "帧/s");
             }
         }
@@ -313,6 +315,7 @@ namespace BelleRel.lib
                     drawLocX = (int)(this.windowWidth * 0.5);
                     drawString(g, info[0], locY, drawLocX, font, this.fontColor, "center", true);
                     pointY += font.Size + page.SubY;
+                    font.Dispose();
                     return pointY;
                 }
                 for (int col = 0; col < strCols.Length; col++)
@@ -383,6 +386,7 @@ namespace BelleRel.lib
             }
             // The row height is the font size plus the page's gap, not a measured line height.
             pointY += font.Size + page.SubY;
+            font.Dispose();
             return pointY;
         }
 
@@ -421,7 +425,7 @@ namespace BelleRel.lib
             {
                 // The file name comes from the current time, so two codes made in the same
                 // millisecond share one file.
-                String fileName = DateTime.Now.ToString("yyyymmddhhmmssfff") + ".jpg";
+                String fileName = DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".jpg";
                 String file = _getQrDir() + fileName;
                 // Highest error correction, 10-pixel modules and a two-module quiet zone set the
                 // image size for the given content.
@@ -431,8 +435,12 @@ namespace BelleRel.lib
                 using (MemoryStream ms = new MemoryStream())
                 {
                     renderer.WriteToStream(qrCode.Matrix, ImageFormat.Png, ms);
-                    // The PNG bytes are decoded and saved to the relative QR folder.
-                    Image.FromStream(ms).Save(file);
+                    // The PNG bytes are decoded from the start and saved to the relative QR folder.
+                    ms.Position = 0;
+                    using (Image image = Image.FromStream(ms))
+                    {
+                        image.Save(file);
+                    }
                 }
                 return file;
             }

@@ -20,7 +20,7 @@ namespace BelleRel.lib
 {
     class VALSABEXPrintDocument
     {
-        private float _dpi = 300;       //打印机分辨率
+        private float _dpi = 100;       //纸张尺寸单位：百分之一英寸
         private PrintDocument _document;
         private string _filePath;
         private VALSABEXPrinterTask _task;
@@ -87,10 +87,10 @@ namespace BelleRel.lib
         {
             this._document.PrinterSettings.PrinterName = printerName;
             this._document.PrinterSettings.Copies = (short)this._task.Number;
-            this._document.PrinterSettings.DefaultPageSettings.Margins.Left = 0;
-            this._document.PrinterSettings.DefaultPageSettings.Margins.Top = 5;
-            this._document.PrinterSettings.DefaultPageSettings.Margins.Right = 0;
-            this._document.PrinterSettings.DefaultPageSettings.Margins.Bottom = 5;
+            this._document.DefaultPageSettings.Margins.Left = 0;
+            this._document.DefaultPageSettings.Margins.Top = 5;
+            this._document.DefaultPageSettings.Margins.Right = 0;
+            this._document.DefaultPageSettings.Margins.Bottom = 5;
             VALSABEXPrintPageByText curPrintPageGuest = JsonConvert.DeserializeObject<VALSABEXPrintPageByText>(this._task.Content);
             this.InitPrintPageSize(curPrintPageGuest);
         }
@@ -253,6 +253,7 @@ namespace BelleRel.lib
             {
                 Bitmap bitmap = (Bitmap)Bitmap.FromFile(QRFile);
                 comPrinter.printImage(bitmap);
+                bitmap.Dispose();
             }
             if (this.PrintFinishEvent != null)
             {

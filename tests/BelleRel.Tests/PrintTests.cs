@@ -72,6 +72,13 @@ namespace BelleRel.Tests
                     Thread.Sleep(100);
                 }
                 Assert.Equal(pdfs + 1, Directory.GetFiles(PdfDir).Length);
+
+                // A label page's size is in mm; the paper's is in hundredths of an inch.
+                Task(shop, 4).PrinterId = 1;
+                Task(shop, 4).PrinterName = "PDF";
+                shop.Form.ExecPrinting(Task(shop, 4));
+                System.Drawing.Printing.PaperSize paper = Shop.Field<System.Drawing.Printing.PrintDocument>(shop.Get<object>("_document"), "_document").DefaultPageSettings.PaperSize;
+                Assert.Equal(new[] { 236, 157 }, new[] { paper.Width, paper.Height });
             }
         }
 
