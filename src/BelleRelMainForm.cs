@@ -456,9 +456,7 @@ namespace BelleRel
 
             try
             {
-                List<VALSABEXPrinterTask> list;
-
-                list = JsonConvert.DeserializeObject<List<VALSABEXPrinterTask>>(json);
+                List<VALSABEXPrinterTask> list = JsonConvert.DeserializeObject<List<VALSABEXPrinterTask>>(json);
 
                 foreach (VALSABEXPrinterTask task in list)
                 {
@@ -519,8 +517,6 @@ namespace BelleRel
         /// </summary>
         private void LoadLocalPrinterList()
         {
-            string currentPrinter = this.PrinterDocument.PrinterSettings.PrinterName;
-
             foreach (string printer in System.Drawing.Printing.PrinterSettings.InstalledPrinters)
             {
                 bool hasIn = false;
@@ -565,7 +561,7 @@ namespace BelleRel
 
                     item.SubItems[5].ForeColor = System.Drawing.Color.Red;
 
-                    SyncShopTaskListItemStatus("打印出错", 6, task.Id);
+                    SyncShopTaskListItemStatus("打印出错", (int)PrintTaskStatus.IS_ERROR, task.Id);
 
                     break;
                 }
@@ -585,7 +581,7 @@ namespace BelleRel
 
             ShowToolTip("打印失败", task.ZhuoHao + "，" + task.PrintTypeName + "打印失败！");
 
-            SyncShopTaskListItemStatus("打印有错误", 6, task.Id);
+            SyncShopTaskListItemStatus("打印有错误", (int)PrintTaskStatus.IS_ERROR, task.Id);
             PlayErrorSound();
             this.ShopPrinterList[task.PrinterId].Status = (int)HPrinter.PrinterStatus.NORMAL;
         }
@@ -1054,7 +1050,7 @@ namespace BelleRel
         /// <param name="list"></param>
         private void _deleteShopPrinterItem(List<string[]> list)
         {
-            List<int> i = new List<int>();
+            List<int> keys = new List<int>();
 
             foreach (KeyValuePair<int, VALSABEXPrinter> k in this.ShopPrinterList)
             {
@@ -1063,14 +1059,14 @@ namespace BelleRel
                 {
                     if (s[0].Equals(k.Value.PrinterName))
                     {
-                        i.Add(k.Key);
+                        keys.Add(k.Key);
                     }
                 }
             }
 
-            for (int j = 0; j < i.Count; j++)
+            for (int j = 0; j < keys.Count; j++)
             {
-                this.ShopPrinterList.Remove(i[j]);
+                this.ShopPrinterList.Remove(keys[j]);
             }
         }
 
@@ -1221,7 +1217,7 @@ namespace BelleRel
 
                 _document.PaddingRight = task.PaddingRight;
 
-                switch ((int)printer.Type)
+                switch (printer.Type)
                 {
                     case (int)PrinterPrintType.LAN:
 
@@ -1720,7 +1716,7 @@ namespace BelleRel
                 return;
             }
 
-            item.Checked = item.Checked ? false : true;
+            item.Checked = !item.Checked;
         }
 
         private void BtnSystemSetting_Click(object sender, EventArgs e)
@@ -1874,7 +1870,7 @@ namespace BelleRel
             new DaHuaChen(this.ServerDomain, this.BaseQuery).ShowDialog();
         }
 
-        private void btnClearChen_Click(object sender, EventArgs e)
+        private void btnOpenQianXiang_Click(object sender, EventArgs e)
         {
             string VALSABEX_QIAN_XIANG_PORT = HConfigHelper.Read("VALSABEX_QIAN_XIANG_PORT");
 
@@ -2411,7 +2407,7 @@ namespace BelleRel
             this.btnOpenQianXiang.TabIndex = 1;
             this.btnOpenQianXiang.Text = "打开钱箱";
             this.btnOpenQianXiang.UseVisualStyleBackColor = true;
-            this.btnOpenQianXiang.Click += new System.EventHandler(this.btnClearChen_Click);
+            this.btnOpenQianXiang.Click += new System.EventHandler(this.btnOpenQianXiang_Click);
             // 
             // BtnSound
             // 

@@ -86,19 +86,19 @@ namespace BelleRel.Tests
             using (Shop shop = new Shop())
             {
                 HConfigHelper.update("VALSABEX_QIAN_XIANG_PORT", "");
-                shop.Call("btnClearChen_Click", null, EventArgs.Empty);
+                shop.Call("btnOpenQianXiang_Click", null, EventArgs.Empty);
                 Assert.Contains("钱箱端口还没有设置", Dialogs.All());
 
                 Func<byte[]> serial = PrintTests.Watch("/tmp/serial-drawer.bin");
                 HConfigHelper.update("VALSABEX_QIAN_XIANG_PORT", "/tmp/ttyDrawer");
                 HConfigHelper.update("VALSABEX_QIAN_XIANG_IP", "");
-                shop.Call("btnClearChen_Click", null, EventArgs.Empty);
+                shop.Call("btnOpenQianXiang_Click", null, EventArgs.Empty);
                 Assert.Equal(new byte[] { 27, (byte)'p', 0, 60, 255 }, serial());
 
                 Func<byte[]> tcp = PrintTests.Watch("/tmp/drawer-tcp.bin");
                 HConfigHelper.update("VALSABEX_QIAN_XIANG_PORT", "9100");
                 HConfigHelper.update("VALSABEX_QIAN_XIANG_IP", "127.0.0.1");
-                shop.Call("btnClearChen_Click", null, EventArgs.Empty);
+                shop.Call("btnOpenQianXiang_Click", null, EventArgs.Empty);
                 Assert.Equal(new byte[] { 27, 112, 0, 128, 255 }, tcp());
                 HConfigHelper.update("VALSABEX_QIAN_XIANG_PORT", "");
                 HConfigHelper.update("VALSABEX_QIAN_XIANG_IP", "");
