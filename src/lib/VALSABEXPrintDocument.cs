@@ -66,10 +66,10 @@ namespace BelleRel.lib
             int w = printPage.PageWidth;
             int h = printPage.PageHeight;
             int printerType = printPage.PrinterType;
-            if (printerType == 7 || printerType == 8 || printerType == 9 || printerType == 10)
+            if (printerType == (int)PrinterPrintType.LABEL_V1 || printerType == (int)PrinterPrintType.LABEL_V2 || printerType == (int)PrinterPrintType.LABEL_V3 || printerType == (int)PrinterPrintType.LABEL_V4)
             {
-                w = (int)((float)w * MM_TO_INCH * _dpi);
-                h = (int)((float)h * MM_TO_INCH * _dpi);
+                w = (int)(w * MM_TO_INCH * _dpi);
+                h = (int)(h * MM_TO_INCH * _dpi);
             }
             
             this._document.DefaultPageSettings.PaperSize = new PaperSize(printPage.Title, w, h);
@@ -277,7 +277,6 @@ namespace BelleRel.lib
 
         void printerProcessExit(object sender, EventArgs e)
         {
-            PrintDocument document = (PrintDocument)sender;
             if (this.PrintFinishEvent != null)
             {
                 this.PrintFinishEvent(this._task);
