@@ -75,8 +75,7 @@ namespace BelleRel.lib
             // Usable width between the two paddings, e.g. 414 - 15 - 15 = 384; windowWidth must
             // already be set.
             this.locX = windowWidth - paddingRight - paddingLeft;
-            // The result is always the configured value.
-            this._version = "4.0".Equals(HConfigHelper.Read("VALSABEX_STRING_TYPE")) ? "4.0" : HConfigHelper.Read("VALSABEX_STRING_TYPE");
+            this._version = HConfigHelper.Read("VALSABEX_STRING_TYPE");
         }
         public Graphics SrcTarget
         {
@@ -344,8 +343,8 @@ namespace BelleRel.lib
                     else if (alginStr.Length < 2)
                     {
                         //旧版支持
-                        int me = (this.windowWidth - this.paddingLeft - this.paddingRight) / 100 / 2;
-                        drawString(g, alginStr[0], locY, drawLocX + me, font, this.fontColor, "center");
+                        int halfColumn = (this.windowWidth - this.paddingLeft - this.paddingRight) / 100 / 2;
+                        drawString(g, alginStr[0], locY, drawLocX + halfColumn, font, this.fontColor, "center");
                     }
                     else
                     {
@@ -363,8 +362,8 @@ namespace BelleRel.lib
                                 break;
                             default:
                                 //从中间绘制文字
-                                int me = (int)((this.windowWidth - this.paddingLeft - this.paddingRight) * double.Parse(alginStr[0]) / 100 / 2);
-                                drawString(g, alginStr[2], locY, drawLocX + me, font, this.fontColor, "center");
+                                int halfColumn = (int)((this.windowWidth - this.paddingLeft - this.paddingRight) * double.Parse(alginStr[0]) / 100 / 2);
+                                drawString(g, alginStr[2], locY, drawLocX + halfColumn, font, this.fontColor, "center");
                                 break;
                         }
                     }
