@@ -263,8 +263,7 @@ namespace BelleRel
             fs.SetLength(0);//清空txt文件
             fs.Close();
 
-            StreamWriter sw;
-            sw = new StreamWriter(path, false, Encoding.GetEncoding("gb2312"));
+            StreamWriter sw = new StreamWriter(path, false, Encoding.GetEncoding("gb2312"));
 
             sw.Write(str);
             sw.Close();
